@@ -513,6 +513,22 @@ namespace DataAccess
             return resultDs;
         }
 
+        /// <summary>
+        /// The prefix of an account; empty where there is no such account.
+        /// </summary>
+        public string getAcPfix(string acMastId)
+        {
+            DataBase db = new DataBase();
+            object result;
+            using (IDbConnection conn = db.GetConnection())
+            {
+                result = db.ExecuteScalar(conn, CommandType.Text, "SELECT Pfix FROM AcMast WHERE AcMastId = @p0", acMastId);
+            }
+            if (result == null || result == DBNull.Value)
+                return string.Empty;
+            return result.ToString();
+        }
+
         private static string QuoteDayBookLiteral(string value)
         {
             return value == null ? null : value.Replace("'", "''");

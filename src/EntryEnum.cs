@@ -1,0 +1,9 @@
+namespace Common
+{
+    public enum EntryEnum
+    {
+        Add,
+        Edit,
+        Delete
+    }
+}
