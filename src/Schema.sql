@@ -18,7 +18,7 @@ CREATE TABLE Element (ElementId varchar(50), ElementName varchar(100), R int, T 
 CREATE TABLE ElementAc (ElementAcId varchar(50), ElementId varchar(50), AcSuperId varchar(50), VoAcMastId varchar(50), R int, T int);
 CREATE TABLE Entity (EntityId varchar(50), Name varchar(100), SoftwareIdList varchar(100));
 CREATE TABLE FieldList (Name varchar(100), TblName varchar(100), TblType varchar(1));
-CREATE TABLE FrnKeyRef (FrnKeyRefId varchar(50), TblName varchar(100), ForeignKey varchar(100), OriginalTbl varchar(100), OriginalField varchar(100), LocId varchar(50), R int);
+CREATE TABLE FrnKeyRef (FrnKeyRefId varchar(50), TblName varchar(100), ForeignKey varchar(100), OriginalTbl varchar(100), OriginalField varchar(100), LocId varchar(50), R int DEFAULT 0);
 CREATE TABLE GQMast (GQMastId varchar(50), GQRptMastId varchar(50), QueryFilename varchar(200), QQueryString varchar(4000), CrQueryString varchar(4000), QOrderString varchar(1000), CrOrderString varchar(1000), R int, T int);
 CREATE TABLE LocKind (LocKindId varchar(50), Name varchar(100), MId varchar(50), TNo varchar(50), R int, T int);
 CREATE TABLE LogMast (LogMastId varchar(50), TblName varchar(50), RecId varchar(50), Entry int, UserId varchar(50), EntityId varchar(50), LocId varchar(50), PHId varchar(50), Dt datetime, LogDesc varchar(200));
