@@ -3,7 +3,6 @@ using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.IO;
-using Common;
 using DataAccess;
 using Xunit;
 
@@ -23,8 +22,6 @@ namespace DataAccess.Tests
             File.Delete((string)builder["Data Source"]);
             string schema = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql"));
             Run(schema.Split(';'));
-            Settings.dbNoLockString = " WITH (NOLOCK) ";
-            Settings.userInfo.userId = "U1";
         }
 
         /// <summary>
