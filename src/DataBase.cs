@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using Common;
@@ -163,12 +164,11 @@ namespace DataAccess
                     }
                     else if (row.RowState == DataRowState.Added || row.RowState == DataRowState.Modified)
                     {
-                        object[] values = new object[table.Columns.Count + 1];
-                        string[] columns = new string[table.Columns.Count];
-                        string[] parameters = new string[table.Columns.Count];
+                        List<object> values = new List<object>(row.ItemArray);
+                        string[] columns = new string[values.Count];
+                        string[] parameters = new string[values.Count];
                         for (int i = 0; i < columns.Length; i++)
                         {
-                            values[i] = row[i];
                             columns[i] = table.Columns[i].ColumnName;
                             parameters[i] = "@p" + i;
                         }
@@ -181,10 +181,10 @@ namespace DataAccess
                         {
                             for (int i = 0; i < columns.Length; i++)
                                 columns[i] = columns[i] + " = " + parameters[i];
-                            values[columns.Length] = row[key, DataRowVersion.Original];
+                            values.Add(row[key, DataRowVersion.Original]);
                             query = "UPDATE " + table.TableName + " SET " + string.Join(",", columns) + " WHERE " + key + " = @p" + columns.Length;
                         }
-                        ExecuteNonQuery(tran, CommandType.Text, query, values);
+                        ExecuteNonQuery(tran, CommandType.Text, query, values.ToArray());
                     }
                 }
             }
