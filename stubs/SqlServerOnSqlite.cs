@@ -22,9 +22,13 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             });
 
             code = Regex.Replace(code, @"\s*WITH\s*\(\s*NOLOCK\s*\)", " ", Options);
+            // SQL Server types ISNULL's answer by its first argument and SUM's over a decimal as a decimal;
+            // SQLite types each value by itself, so a 0 or a whole-number sum would make a column whole numbers.
+            code = Regex.Replace(code, @"\bISNULL\s*\(([^(),]*),\s*0\s*\)", "IFNULL($1, 0.0)", Options);
             code = Regex.Replace(code, @"\bISNULL\s*\(", "IFNULL(", Options);
+            code = Regex.Replace(code, @"\bSUM\s*\(", "TOTAL(", Options);
             // Text compares regardless of case, as under SQL Server's default collation.
-            code = Regex.Replace(code, "(=|<>)\\s*(\u0001\\d+\u0001)", "$1 $2 COLLATE NOCASE");
+            code = Regex.Replace(code, "(=|<>)\\s*(\u0001\\d+\u0001|@p\\d+\\b)", "$1 $2 COLLATE NOCASE");
             code = Regex.Replace(code, @"\bgetdate\(\)\s*-\s*(\d+)", "datetime('now','localtime','-$1 days')", Options);
             code = Regex.Replace(code, @"\bgetdate\(\)", "datetime('now','localtime')", Options);
 

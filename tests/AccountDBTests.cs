@@ -36,6 +36,21 @@ namespace DataAccess.Tests
             Assert.Equal(new object[] { "V1", "V3" }, new object[] { section[0]["VOUCHERID"], section[1]["VOUCHERID"] });
         }
 
+        [Fact]
+        public void DayBookKeepsPaiseAfterAWholeNumberGroupAndBlanksAShrunkRow()
+        {
+            Settings.userInfo.userId = "U0";
+            string withPzero = Columns.Replace(") VALUES", ", AcSubPzero) VALUES");
+            TestDatabase.Run(withPzero + "('2026-06-02', 'L1', 'S1', 'AC1', 'H1', 'SUB1', 0, 0, 0, '#ACACTCASH', 500, 0, 'V6', 8, 'Share', 'A', 'Ravi', '3')",
+                withPzero + "('2026-06-04', 'L1', 'S1', 'AC1', 'H1', 'SUB1', 0, 0, 0, '#ACACTCASH', 250.75, 0, 'V7', 9, 'Share', 'B', 'Ravi', '3')",
+                withPzero + "('2026-06-05', 'L1', 'S1', 'AC3', 'H3', 'SUB4', 1, 0, 0, '#ACACTCASH', 10, 0, 'V8', 10, 'Loan', 'C', 'Gopal', '3')");
+
+            DataRowCollection rows = new AccountDB().getDayBook("2026-06-01", "2026-06-30", "L1", "S1", string.Empty).Tables[0].Rows;
+
+            Assert.Equal(250.75m, System.Convert.ToDecimal(rows[1]["DR"]));
+            Assert.Equal(new object[] { "3", "AC3", "" }, new object[] { rows[1]["AcSubPzero"], rows[2]["ACMASTID"], rows[2]["AcSubPzero"] });
+        }
+
         [Theory]
         [InlineData("U0", false)]
         [InlineData("U1", false)]

@@ -8,13 +8,15 @@ namespace DataAccess.Tests
         [Fact]
         public void DocumentTransactionTypes()
         {
-            TestDatabase.Run("INSERT INTO DocTrType VALUES ('D1', 'Receipt', 'RC', 'N1', 2, 0, 0)",
-                "INSERT INTO DocTrType VALUES ('D2', 'Payment', 'PY', 'N2', 1, 0, 0)",
-                "INSERT INTO DocTrType VALUES ('D3', 'Journal', 'JV', 'N3', 2, 1, 0)");
+            TestDatabase.Run("INSERT INTO DocTrType VALUES ('D1', 'E1', 'Receipt', 'RC', 'N1', 2, 0, 0)",
+                "INSERT INTO DocTrType VALUES ('D2', 'E1', 'Payment', 'PY', 'N2', 1, 0, 0)",
+                "INSERT INTO DocTrType VALUES ('D3', 'E1', 'Journal', 'JV', 'N3', 2, 1, 0)",
+                "INSERT INTO DocTrType VALUES ('D4', 'E2', 'Transfer', 'TR', 'N4', 2, 0, 0)");
             DocTrTypeDB docTrType = new DocTrTypeDB();
 
-            Assert.Equal("D1", docTrType.getByDocEntityIDCondiString("DocTrTypeId IN ('D1', 'D2', 'D3')").Tables[0].Rows[0]["DocTrTypeID"]);
-            Assert.Single(docTrType.getByDocEntityIDCondiString("DocTrTypeId IN ('D1', 'D2', 'D3')").Tables[0].Rows);
+            DataRowCollection ofEntity = docTrType.getByDocEntityIDCondiString("DocEntityId = 'e1'").Tables[0].Rows;
+            Assert.Equal("D1", ofEntity[0]["DocTrTypeID"]);
+            Assert.Single(ofEntity);
             Assert.Equal("PY", docTrType.getByCondi("Name = 'payment'").Tables[0].Rows[0]["Pfix"]);
             Assert.Equal("N1", docTrType.getNoID("D1"));
             Assert.Equal(string.Empty, docTrType.getNoID("D3"));

@@ -107,17 +107,18 @@ namespace DataAccess.Tests
         {
             TestDatabase.Run(
                 "INSERT INTO Account VALUES ('SBH', 'SB', 1)",
+                "INSERT INTO AcSub (AcMastId, PartyMastId, Account, Pfix, Vcno, AcParentId, Type) VALUES ('SB0', 'P4', 'SB-0', 'SB-', 0, 'SBH', 2)",
                 "INSERT INTO AcSub (AcMastId, PartyMastId, Account, Pfix, Vcno, AcParentId, Type) VALUES ('SB1', 'P4', 'SB-1', 'SB-', 1, 'SBH', 2)",
                 "INSERT INTO PartyAll (PartyMastId, PartyNo, Name, Vcno, ComAddressId) VALUES ('P4', 'M-104', 'Latha', 104, '#CA')",
                 "INSERT INTO AddressAll (AddressId, PartyMastId, AddCategoryId, Name, Add1) VALUES ('A1', 'P4', '#PA', 'Latha', 'Village Home')",
                 "INSERT INTO AddressAll (AddressId, PartyMastId, AddCategoryId, Name, Add1) VALUES ('A2', 'P4', '#CA', 'Latha', 'Town Office')",
                 "INSERT INTO AddressAllK (AddressId, Add1K) VALUES ('A2', 'Office K')",
-                "INSERT INTO ACSUBSUM VALUES ('SB1', 'SBH', -250)",
+                "INSERT INTO ACSUBSUM VALUES ('SB1', 'SBH', -100.50)",
                 "INSERT INTO ACSUBSUM VALUES ('SB1', 'SBH', -50)");
 
-            DataRowCollection permanent = party.getPermanentAddress("AcSub.AcMastId = 'SB1' AND AddressAll.AddCategoryId = '#PA'").Tables[0].Rows;
-            Assert.Equal(new object[] { "Village Home", "SB" }, new object[] { permanent[0]["Add1"], permanent[0]["AcPfix"] });
-            Assert.Equal(300m, System.Convert.ToDecimal(permanent[0]["BAL"]));
+            DataRowCollection permanent = party.getPermanentAddress("AcSub.AcMastId IN ('SB0', 'SB1') AND AddressAll.AddCategoryId = '#PA'").Tables[0].Rows;
+            Assert.Equal(new object[] { "Village Home", "SB", "SB1" }, new object[] { permanent[1]["Add1"], permanent[1]["AcPfix"], permanent[1]["AcMastId"] });
+            Assert.Equal(new object[] { 0m, 150.50m }, new object[] { System.Convert.ToDecimal(permanent[0]["BAL"]), System.Convert.ToDecimal(permanent[1]["BAL"]) });
 
             DataRowCollection communication = party.getCommunicationAddress("AcSub.AcMastId = 'SB1'").Tables[0].Rows;
             Assert.Single(communication);
@@ -127,7 +128,7 @@ namespace DataAccess.Tests
         [Fact]
         public void MemberNumbersAreCopiedIntoPartyRecords()
         {
-            Assert.True(party.updatePartyMemberNo("SH"));
+            Assert.True(party.updatePartyMemberNo("sh"));
 
             DataRow member = Query("SELECT MemId, MemHdId, MemHdPfix, MemNoPfix, MemNoVcno, MemberNo, MemShortAc FROM PartyMast WHERE PartyMastId = 'P1'");
             Assert.Equal(new object[] { "SH1", "SH", "SHR", "S-", 1, "S-1", "S1" }, member.ItemArray);
