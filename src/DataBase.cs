@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
@@ -17,6 +18,11 @@ namespace DataAccess
         private const string preparedFlag = "PrepareDSForUpdation";
 
         private readonly Database database = DatabaseFactory.CreateDatabase(connectionName);
+
+        /// <summary>
+        /// The rows that the last UpdateDataset wrote, for UpdateDataForHO to queue.
+        /// </summary>
+        private DataSet savedChanges;
 
         #region query
 
@@ -188,6 +194,7 @@ namespace DataAccess
                     }
                 }
             }
+            savedChanges = ds.GetChanges();
             ds.AcceptChanges();
         }
 
@@ -197,14 +204,12 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// Queues each row of tableName in DataForHo, for head office to collect.
+        /// Queues in DataForHo, for head office to collect, the rows of tableName that the last
+        /// UpdateDataset wrote, or each of its rows where it wrote none of them.
         /// </summary>
         public void UpdateDataForHO(DataSet ds, EntryEnum entry, IDbTransaction tran, string tableName, string idField)
         {
-            DataTable table = ds.Tables[tableName];
-            if (table == null)
-                return;
-            foreach (DataRow row in table.Rows)
+            foreach (DataRow row in postedRows(ds, savedChanges, tableName))
             {
                 ExecuteNonQuery(tran, CommandType.Text,
                     "INSERT INTO DataForHo (DataForHoId, TblName, RecId, Entry, IsSync, CDT, R, T) VALUES (@p0, @p1, @p2, @p3, 0, @p4, 0, 0)",
@@ -215,7 +220,8 @@ namespace DataAccess
         #endregion
 
         /// <summary>
-        /// Puts in ds a LogMast table holding the one audit row of this change.
+        /// Puts in ds a LogMast table holding an audit row for each row of tableName that this change
+        /// adds, edits or deletes, or for each of its rows where it changes none of them.
         /// </summary>
         private void trackUpdate(DataSet ds, EntryEnum entry, string tableName, string idField, string userId, string entityId, string locationId, string phId)
         {
@@ -236,9 +242,18 @@ namespace DataAccess
             }
             log.Clear();
 
-            DataTable table = ds.Tables[tableName];
-            object recId = table != null && table.Rows.Count > 0 ? recordId(table.Rows[0], idField) : DBNull.Value;
-            log.Rows.Add(Guid.NewGuid().ToString("N"), tableName, recId, (int)entry, userId, entityId, locationId, phId, DateTime.Now);
+            foreach (DataRow row in postedRows(ds, ds.GetChanges(), tableName))
+                log.Rows.Add(Guid.NewGuid().ToString("N"), tableName, recordId(row, idField), (int)entry, userId, entityId, locationId, phId, DateTime.Now);
+        }
+
+        /// <summary>
+        /// The rows of tableName in changes, or all its rows in ds where changes holds none; none where ds lacks it.
+        /// </summary>
+        private static IEnumerable postedRows(DataSet ds, DataSet changes, string tableName)
+        {
+            DataTable changed = changes == null ? null : changes.Tables[tableName];
+            DataTable table = changed != null && changed.Rows.Count > 0 ? changed : ds.Tables[tableName];
+            return table == null ? new DataRow[0] : (IEnumerable)table.Rows;
         }
 
         private static object recordId(DataRow row, string idField)

@@ -42,7 +42,7 @@ namespace DataAccess.Tests
             Assert.Equal(string.Empty, new DataForHoDB().getLastPendingDataForHO());
         }
 
-        private static string Ids(string column, string table)
+        internal static string Ids(string column, string table)
         {
             return (string)PartyDBTests.Query("SELECT group_concat(" + column + ") AS Ids FROM (SELECT " + column + " FROM " + table + " ORDER BY 1)")["Ids"];
         }

@@ -40,20 +40,32 @@ namespace DataAccess.Tests
         }
 
         [Fact]
-        public void ElementAccountsAreSavedLoggedAndQueuedForHeadOffice()
+        public void ElementAccountsAreSavedAndOnlyThoseAPostChangesAreLoggedAndQueued()
         {
             ElementAcDB elementAc = new ElementAcDB();
             DataSet ds = new DataSet();
-            elementAc.fillByAcSuperIDList(ds, "'AS5'");
-            ds.Tables["ElementAc"].Rows.Add("EA5", "EL5", "AS5", "VA5", 0, 0);
+            elementAc.fillByAcSuperIDList(ds, "'AS10'");
+            ds.Tables["ElementAc"].Rows.Add("EA10", "EL1", "AS10", "VA10", 0, 0);
+            ds.Tables["ElementAc"].Rows.Add("EA11", "EL1", "AS10", "VA11", 0, 0);
 
             Assert.True(elementAc.post(ds, EntryEnum.Add));
 
             DataSet saved = new DataSet();
-            elementAc.fillByAcSuperIDList(saved, "'AS5'");
-            Assert.Equal("VA5", saved.Tables["ElementAc"].Rows[0]["VoAcMastId"]);
-            Assert.Equal("ElementAc", PartyDBTests.Query("SELECT TblName FROM LogMast WHERE RecId = 'EA5'")["TblName"]);
-            Assert.Equal("elementac", PartyDBTests.Query("SELECT TblName FROM DataForHo WHERE RecId = 'EA5'")["TblName"]);
+            elementAc.fillByAcSuperIDList(saved, "'AS10'");
+            Assert.Equal("VA10", saved.Tables["ElementAc"].Rows[0]["VoAcMastId"]);
+            Assert.Equal("ElementAc", PartyDBTests.Query("SELECT TblName FROM LogMast WHERE RecId = 'EA10'")["TblName"]);
+            Assert.Equal("elementac", PartyDBTests.Query("SELECT TblName FROM DataForHo WHERE RecId = 'EA10'")["TblName"]);
+
+            ds.Tables["ElementAc"].Rows[1]["VoAcMastId"] = "VA12";
+            elementAc.post(ds, EntryEnum.Edit);
+            Assert.Equal("EA11", DataForHoDBTests.Ids("RecId", "LogMast WHERE Entry = 1 AND TblName = 'ElementAc'"));
+            Assert.Equal("EA11", DataForHoDBTests.Ids("RecId", "DataForHo WHERE Entry = 1 AND TblName = 'elementac'"));
+
+            ds.Tables["ElementAc"].Rows[0].Delete();
+            elementAc.post(ds, EntryEnum.Delete);
+            Assert.Equal("EA10", DataForHoDBTests.Ids("RecId", "LogMast WHERE Entry = 2 AND TblName = 'ElementAc'"));
+            Assert.Equal("EA10", DataForHoDBTests.Ids("RecId", "DataForHo WHERE Entry = 2 AND TblName = 'elementac'"));
+            Assert.Equal("EA11", DataForHoDBTests.Ids("ElementAcId", "ElementAc WHERE AcSuperId = 'AS10'"));
         }
 
         [Fact]
