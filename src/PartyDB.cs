@@ -239,14 +239,15 @@ namespace DataAccess
                 + " AddressAll.OrgSaluteNameK, AddressAllK.saluteK, AddressAllK.NameK,"
                 + " AddressAllK.PnameK, AddressAllK.DoorNoK, AddressAllK.Add1K, AddressAllK.Add2K, "
                 + " AddressAllK.Add3K, AddressAllK.PostK  into #FULLADDRESS FROM AcSub  " + Common.Settings.dbNoLockString + "  INNER JOIN Account  " + Common.Settings.dbNoLockString + "  ON AcSub.AcParentId = Account.AcMastId "
-                + " LEFT OUTER JOIN  PartyAll  " + Common.Settings.dbNoLockString + "  ON AcSub.PartyMastId = PartyAll.PartyMastId ";
+                + " LEFT OUTER JOIN  PartyAll  " + Common.Settings.dbNoLockString + "  ON AcSub.PartyMastId = PartyAll.PartyMastId "
+                + " INNER JOIN AddressAll  " + Common.Settings.dbNoLockString + "  ON PartyAll.PartyMastId = AddressAll.PartyMastId ";
 
             if (addCatergory =="#CA")
             {
                 sqlString = sqlString + " AND PartyAll.ComAddressId = AddressAll.AddcategoryId ";
             }
 
-                sqlString = sqlString + " INNER JOIN AddressAll  " + Common.Settings.dbNoLockString + "  ON PartyAll.PartyMastId = AddressAll.PartyMastId LEFT OUTER JOIN AddressAllK  " + Common.Settings.dbNoLockString
+                sqlString = sqlString + " LEFT OUTER JOIN AddressAllK  " + Common.Settings.dbNoLockString
                 + "  ON AddressAll.AddressId = AddressAllK.AddressID "
                 + " WHERE "+ condstring +" SELECT #FULLADDRESS.*,ISNULL(bal.bal,0) AS BAL from #FULLADDRESS "
                 + " left join (select ACSUBSUM.acsubid, SUM(ACSUBSUM.bal * (CASE WHEN #FULLADDRESS.DRCR = 1 THEN -1 ELSE 1 END))  AS bal from #FULLADDRESS"
