@@ -136,7 +136,7 @@ namespace DataAccess
         {
             DataSet dsAliasName;
             DataBase db = new DataBase();
-            string strSQLQuery = "select tblname ,name tbltype from fieldlist where tbltype<>'S' and name = '" + SqlText(strFieldName) + "' order by name";
+            string strSQLQuery = "select tblname ,name ,tbltype from fieldlist where tbltype<>'S' and name = '" + SqlText(strFieldName) + "' order by name";
             using (IDbConnection conn = db.GetConnection())
             {
                 dsAliasName = db.ExecuteDataset(conn, CommandType.Text, strSQLQuery);
