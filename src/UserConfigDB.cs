@@ -50,7 +50,7 @@ namespace DataAccess
             string strSQLQuery = string.Empty;
             DataBase db = new DataBase();
             string strSoftwareIDCondition = string.Empty;
-            strSoftwareIDCondition = " AND (SoftwareIdList LIKE '%" + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList IS NULL)";
+            strSoftwareIDCondition = " AND (SoftwareIdList LIKE '" + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList LIKE '%," + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList IS NULL)";
             using (IDbConnection conn = db.GetConnection())
             {
                 strSQLQuery = "Select * from ConfigMast where R=0 and T=0 and ParentId='" + SqlText(parentID) + "' "
@@ -66,7 +66,7 @@ namespace DataAccess
         public void fillConfigMastALL(DataSet ds, string filterString)
         {
             DataBase db = new DataBase();
-            string strSoftwareIDCondition = " (SoftwareIdList LIKE '%" + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList IS NULL)";
+            string strSoftwareIDCondition = " (SoftwareIdList LIKE '" + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList LIKE '%," + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList IS NULL)";
             string strSQLQuery=string.Empty;
 
             using (IDbConnection conn = db.GetConnection())
@@ -97,7 +97,7 @@ namespace DataAccess
         {
             DataBase db = new DataBase();
             string strSoftwareIDCondition = string.Empty;
-            strSoftwareIDCondition = " AND (SoftwareIdList LIKE '%" + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList IS NULL)";
+            strSoftwareIDCondition = " AND (SoftwareIdList LIKE '" + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList LIKE '%," + Settings.softwareInfo.softwareId + ",%' OR SoftwareIdList IS NULL)";
             using (IDbConnection conn = db.GetConnection())
             {
                 db.FillDataset(conn, CommandType.Text, "Select * from ConfigMast where R=0 and T=0 AND TYPE = 2 "
