@@ -4,6 +4,7 @@ using Common;
 using System.Data.SqlClient;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.OleDb;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 
@@ -21,6 +22,14 @@ namespace DataAccess
             return value == null ? null : value.Replace("'", "''");
         }
 
+        /// <summary>
+        /// Qualifies the column where the condition names it alone, outside quoted values.
+        /// </summary>
+        private static string qualifyColumn(string condi, string column, string qualified)
+        {
+            return Regex.Replace(condi, "'[^']*'|(?<![.\\w])" + column + "\\b", m => m.Value.StartsWith("'") ? m.Value : qualified, RegexOptions.IgnoreCase);
+        }
+
         #region query
 
         public DataSet getAllPermissionAct(string fromTable, string selectCondi, string recorSourceFor)
@@ -35,9 +44,9 @@ namespace DataAccess
             }
             else
             {
-                selectCondi = selectCondi.ToLower().Replace("entityid", "AllMast.EntityId");
-                selectCondi = selectCondi.ToLower().Replace("name", "Entity.Name");
-                selectCondi = selectCondi.ToLower().Replace("softwareidlist", "Entity.SoftwareIdList");
+                selectCondi = qualifyColumn(selectCondi.ToLower(), "entityid", "AllMast.EntityId");
+                selectCondi = qualifyColumn(selectCondi, "name", "Entity.Name");
+                selectCondi = qualifyColumn(selectCondi, "softwareidlist", "Entity.SoftwareIdList");
             }
 
             if (recorSourceFor.ToLower() == "allact")
