@@ -11,12 +11,12 @@ namespace DataAccess
 
             try
             {
-                DataBase base2 = new DataBase();
+                DataBase db = new DataBase();
                 string cmdText = "Delete from DataForHo where IsSync=1 and CDT<getdate()-7 and R=0 and T=0 ";
 
-                using (IDbConnection dbConnection = base2.GetConnection())
+                using (IDbConnection dbConnection = db.GetConnection())
                 {
-                    int num = base2.ExecuteNonQuery(dbConnection, CommandType.Text, cmdText);
+                    db.ExecuteNonQuery(dbConnection, CommandType.Text, cmdText);
                 }
             }
             catch (Exception exception)
@@ -27,23 +27,23 @@ namespace DataAccess
 
         public string getLastPendingDataForHO()
         {
-            DataBase base2 = new DataBase();
-            object obj2 = null;
+            DataBase db = new DataBase();
+            object obj = null;
             try
             {
                 string cmdText = "select top 1 CDT from DataForHo where IsSync=0 and R=0 and T=0 order by CDT ";
-                using (IDbConnection dbConnection = base2.GetConnection())
+                using (IDbConnection dbConnection = db.GetConnection())
                 {
-                    obj2 = base2.ExecuteScalar(dbConnection, CommandType.Text, cmdText);
+                    obj = db.ExecuteScalar(dbConnection, CommandType.Text, cmdText);
                 }
             }
             catch (Exception exception)
             {
                 throw new Exception(exception.ToString());
             }
-            if ((obj2 != null) && (obj2 != DBNull.Value))
+            if ((obj != null) && (obj != DBNull.Value))
             {
-                return obj2.ToString();
+                return obj.ToString();
             }
             return string.Empty;
         }
@@ -53,21 +53,21 @@ namespace DataAccess
 
             try
             {
-                DataBase base2 = new DataBase();
+                DataBase db = new DataBase();
                 string cmdText = "Delete from DataForBrDet where IsSync=1 and EDt<getdate()-7 and R=0 and T=0 ";
 
-                using (IDbConnection dbConnection = base2.GetConnection())
+                using (IDbConnection dbConnection = db.GetConnection())
                 {
-                    int num = base2.ExecuteNonQuery(dbConnection, CommandType.Text, cmdText);
+                    db.ExecuteNonQuery(dbConnection, CommandType.Text, cmdText);
                 }
 
                 cmdText = "Delete from DataForBr where DataForBrId not in " +
                 " (select DataForBrId from DataForBRDet where IsSync=0) and DataForBr.CDT<getdate()-7 and " +
                 " DataForBr.R=0 and DataForBr.T=0";
 
-                using (IDbConnection dbConnection = base2.GetConnection())
+                using (IDbConnection dbConnection = db.GetConnection())
                 {
-                    int num = base2.ExecuteNonQuery(dbConnection, CommandType.Text, cmdText);
+                    db.ExecuteNonQuery(dbConnection, CommandType.Text, cmdText);
                 }
             }
             catch (Exception exception)
