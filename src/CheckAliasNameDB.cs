@@ -50,7 +50,7 @@ namespace DataAccess
 
         public bool insert(string tblId, string TblName, string ForeignKey, string OriginalTbl, string originalfield)
         {
-            IDbTransaction dbTran = null; ;
+            IDbTransaction dbTran = null;
 
             DataBase db = new DataBase();
             string strSQLQuery = "INSERT INTO frnkeyref (" +
@@ -85,7 +85,7 @@ namespace DataAccess
 
         public bool update(string tblId, string stroriginalfield)
         {
-            IDbTransaction dbTran = null; ;
+            IDbTransaction dbTran = null;
 
             DataBase db = new DataBase();
             string strSQLQuery = "update frnkeyref  set originalfield =  '" + SqlText(stroriginalfield) + "' where frnkeyrefid = '" + SqlText(tblId) + "'";
