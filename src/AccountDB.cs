@@ -508,8 +508,17 @@ namespace DataAccess
                    " THEN '' ELSE AcSubSfix END";
             }
 
-            DataBase db = new DataBase(); IDbConnection conn = db.GetConnection();
-            DataSet resultDs; try { resultDs = db.ExecuteDataset(conn, CommandType.Text, SQL); } finally { if (conn != null) conn.Dispose(); }
+            DataBase db = new DataBase();
+            IDbConnection conn = db.GetConnection();
+            DataSet resultDs;
+            try
+            {
+                resultDs = db.ExecuteDataset(conn, CommandType.Text, SQL);
+            }
+            finally
+            {
+                if (conn != null) conn.Dispose();
+            }
             return resultDs;
         }
 
