@@ -73,14 +73,14 @@ namespace DataAccess
         {
             DataBase db = new DataBase();
             string query;
-            DataSet dsOrderKind;
+            DataSet dsDocTrType;
 
             query = "SELECT DocTrType.* from DocTrType where DocTrtype.DocTrTypeId ='" + SqlText(docTrTypeId) + "'";
             using (IDbConnection conn = db.GetConnection())
             {
-                dsOrderKind = db.ExecuteDataset(conn, CommandType.Text, query);
+                dsDocTrType = db.ExecuteDataset(conn, CommandType.Text, query);
             }
-            return dsOrderKind;
+            return dsDocTrType;
         }
 
         #endregion
