@@ -180,7 +180,7 @@ namespace DataAccess
             }
             catch (Exception ex)
             {
-                throw new DALException("Updataion failure", ex, (DataSet)null);
+                throw new DALException("Updataion failure", ex, null);
             }
         }
 
